@@ -108,6 +108,7 @@ public class AdsManager : MonoBehaviour
                 videoShowCount = videoShowCount + 1;
                 // Also pushes the next interstitial two intervals further out.
                 interstitialShowCount = interstitialShowCount + 2f;
+                return true;
             }
         }
 

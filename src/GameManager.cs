@@ -274,7 +274,7 @@ public class GameManager : MonoBehaviour {   // Singleton class
 	}
 
 	public void removeAds () {
-		SIS.IAPManager.PurchaseProduct ("remove_ads");
+		GetComponent <Purchaser> ().BuyRemoveAds ();
 		AnalyticsManager.iapStarted ("remove_ads");
 	}
 

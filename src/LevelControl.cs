@@ -123,8 +123,8 @@ public class LevelControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as restart but does not call start; used before an ad, and start is called again when
-    /// the ad closes.
+    /// Same as restart but does not call start; used before an ad, and killPlayer restarts the
+    /// level once the ad closes.
     /// </summary>
     public void reset() {
         StartCoroutine (ResetGame ());

@@ -86,9 +86,8 @@ public class LevelPercentage : MonoBehaviour
         }
 
         levelDistance += Vector2.Distance(transform.position, levelEnd.transform.position);
-        // Unlike Start, this subtracts a fixed 13 per obstacle end beyond the first two, so after
-        // a restart the distance can differ from the first run.
-        this.levelDistance -= (obstacleEnds.Length - 2) * 13;
+        // Subtracts the activator offset once per obstacle end, as Start does.
+        this.levelDistance -= (obstacleEnds.Length * Vector2.Distance(transform.position, obstacleActivator.transform.position));
 
         levelPercentageTarget.position = new Vector2(levelDistance, 0);
 

@@ -384,8 +384,7 @@ public class Player : MonoBehaviour {
         yield return new WaitForSeconds (restartGameDelay);
 
         // A rewarded video takes priority over an interstitial. Reset hides the level behind the
-        // ad, and the close callback calls start, so restart afterwards resets the level again and
-        // starts a second run.
+        // ad, and the restart below starts the one run once it closes.
         if (gameControl.adsManager.showRewardedVideo ()) {
             gameControl.reset ();
             Advertisements.Instance.ShowRewardedVideo (OnVideoInterstitialClosed);
@@ -415,14 +414,12 @@ public class Player : MonoBehaviour {
         Debug.Log ("Interstitial Closed");
         adFinished = true;
         AnalyticsManager.adFinished ("Interstitial", true);
-        gameControl.start ();
     }
 
     void OnVideoInterstitialClosed(bool completed) {
         Debug.Log ("Video Closed");
         adFinished = true;
         AnalyticsManager.adFinished ("Video", completed);
-        gameControl.start ();
     }
 
     // The yielded rotate method is called whenever we need to rotate the player when he is

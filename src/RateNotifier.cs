@@ -73,6 +73,10 @@ public class RateNotifier : MonoBehaviour
 				PlayerPrefs.SetString("RateNotifier-LastDate", currentDate.ToString("M/d/yyyy", CultureInfo.InvariantCulture));
 				PlayerPrefs.SetInt("RateNotifier-TotalPlays", 1);
 			}
+			else
+			{
+				PlayerPrefs.SetInt("RateNotifier-TotalPlays", totalPlays);
+			}
 		}
 		else 
 		{
@@ -127,6 +131,7 @@ public class RateNotifier : MonoBehaviour
 					PlayerPrefs.SetString("RateNotifier-DelayDate", String.Empty);
 					return true;
 				}
+				return false;
 			}
 			else
 			{
