@@ -15,6 +15,7 @@ static class LevelScene
     public static readonly string[] Names = { "EgyptLevel", "JapanLevel", "FranceLevel", "ItalyLevel", "BritainLevel" };
     public static RectTransform jumpArea, teleportArea;
     static Player runner;
+    static LevelManager level;
 
     const float chunkStart = 9.5f, chunkLength = 60, top = 0.85f;
 
@@ -39,7 +40,7 @@ static class LevelScene
         Box(floor, 40, 0.7f);
 
         GameObject level = Make(levelName);
-        LevelManager manager = level.AddComponent<LevelManager>();
+        LevelManager manager = LevelScene.level = level.AddComponent<LevelManager>();
         var obstacles = new List<Obstacle>();
         for (int i = 0; i < chunks.Length; i++)
         {
@@ -200,6 +201,8 @@ static class LevelScene
         Vector3 p = runner.transform.position;
         string side = p.y >= 0 ? "top" : "bottom";
         string shown = runner.GetComponent<SpriteRenderer>().enabled ? "" : ", hidden";
+        foreach (Obstacle chunk in level.obstacles)
+            if (chunk.gameObject.activeSelf) Console.WriteLine($"obstacles {chunk.name} at x {chunk.transform.position.x:0.0}");
         Console.WriteLine($"runner on the {side} side at ({p.x:0.00}, {p.y:0.00}){shown}{(runner.dead ? ", dead" : "")}, run {(LevelControl.gameRunning ? "moving" : "stopped")}");
     }
 }

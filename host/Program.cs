@@ -114,6 +114,7 @@ public static class Program
             if (g.GetComponent<Text>() is Text t) Console.WriteLine($"text {g.name}: {t.text.Replace("\n", " | ")}{Alpha(t.color)}");
             if (g.GetComponent<Button>() is Button b)
                 Console.WriteLine($"button {g.name} at ({g.transform.position.x:0}, {g.transform.position.y:0}){Alpha(b.GetComponent<Image>().color)}");
+            else if (g.GetComponent<Image>() is Image i && g.name != "FadeOverlay") Console.WriteLine($"image {g.name}{Alpha(i.color)}");
             if (g.GetComponent<Animator>() is Animator a && a.state != null) Console.WriteLine($"animation {g.name}: {a.state}");
             if (g.name.StartsWith("Background") && g.GetComponent<SpriteRenderer>() is SpriteRenderer r)
                 Console.WriteLine($"sprite {g.name} {r.bounds.size.x:0.00} x {r.bounds.size.y:0.00}");
