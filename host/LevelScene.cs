@@ -6,9 +6,9 @@ using static Build;
 
 /// <summary>
 /// Scenes 2 to 6, the five levels, on one layout of four obstacle chunks (about 20 s of running).
-/// From the run's start: a square at 3.1 s and a triangle at 4.6 s on top, a spike at 7.3 s and a
-/// square at 8.8 s on top, a square at 12 s and a spike at 13.5 s below, a triangle at 16.6 s
-/// below, the end at 19.7 s; collectables on top at 1.5 s and 17.4 s, below at 1.9 s.
+/// From the run's start: three squares at 3.1 s and a triangle at 4.6 s on top, a spike at 7.3 s
+/// and a square at 8.8 s on top, three squares at 12 s and a spike at 13.5 s below, a triangle at
+/// 16.6 s below, the end at 19.7 s; collectables on top at 1.5 s and 17.4 s, below at 1.9 s.
 /// </summary>
 static class LevelScene
 {
@@ -22,9 +22,9 @@ static class LevelScene
     // Pieces of each chunk: kind, x in the chunk, and the side (1 top, -1 below).
     static readonly (string kind, float x, int side)[][] chunks =
     {
-        new[] { ("Collectable", 5f, 1), ("Collectable", 10f, -1), ("Square", 25f, 1), ("Triangle", 45f, 1) },
+        new[] { ("Collectable", 5f, 1), ("Collectable", 10f, -1), ("Square", 25f, 1), ("Square", 26f, 1), ("Square", 27f, 1), ("Triangle", 45f, 1) },
         new[] { ("Spike", 20f, 1), ("Square", 40f, 1) },
-        new[] { ("Square", 20f, -1), ("Spike", 40f, -1) },
+        new[] { ("Square", 20f, -1), ("Square", 21f, -1), ("Square", 22f, -1), ("Spike", 40f, -1) },
         new[] { ("Triangle", 20f, -1), ("Collectable", 30f, 1) },
     };
 

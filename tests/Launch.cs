@@ -98,6 +98,14 @@ static class Launch
         return output.Substring(i + marker.Length);
     }
 
+    /// <summary>The lines before the first one that contains the marker.</summary>
+    public static string Before(this string output, string marker)
+    {
+        int i = output.IndexOf(marker, StringComparison.Ordinal);
+        Assert.True(i >= 0, "missing: " + marker + "\n" + output);
+        return output.Substring(0, i);
+    }
+
     /// <summary>The lines between one marker and the next.</summary>
     public static string Between(this string output, string from, string to)
     {
