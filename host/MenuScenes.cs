@@ -20,7 +20,8 @@ static class MenuScenes
 
         AudioManager audio = prefab.AddComponent<AudioManager>();
         audio.audioBackground = Make("BackgroundMusic", prefab.transform);
-        foreach (string clip in new[] { "IntroMusic", "MenuMusic", "EgyptMusic", "JapanMusic", "FranceMusic", "ItalyMusic", "BritainMusic" })
+        Audio(audio.audioBackground, "IntroMusic", 8);
+        foreach (string clip in new[] { "MenuMusic", "EgyptMusic", "JapanMusic", "FranceMusic", "ItalyMusic", "BritainMusic" })
             Audio(audio.audioBackground, clip, 60, true);
         audio.audioEffects = Make("SoundEffects", prefab.transform);
         foreach (string clip in new[] { "PlayerDeath", "PlayerTeleport", "LevelComplete", "LevelUnlock", "LevelLock", "ButtonClick", "CollectiblePickup", "Notification" })

@@ -225,6 +225,6 @@ public class ServiceTests
         Engine.RunFrame();
         var copies = parent.transform.Cast<Transform>().Select(t => $"{t.name} {t.position.x} {t.position.y}");
         Assert.Equal(new[] { "Square 5 0", "Square 10 0.5", "Square 15 1", "Spike 20 3.5", "Spike 23 3.5", "Spike 26 3.5", "Spike 29 3.5" }, copies);
-        Assert.NotNull(parent.transform.GetChild(0).GetComponent<BoxCollider2D>());
+        Assert.NotNull(parent.transform.Cast<Transform>().First().GetComponent<BoxCollider2D>());
     }
 }

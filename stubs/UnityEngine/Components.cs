@@ -11,7 +11,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
 
@@ -176,7 +175,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, T }
+    public enum KeyCode { Escape, T }
 
     public static class Input
     {

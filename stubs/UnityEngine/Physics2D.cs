@@ -10,15 +10,13 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        /// <summary>A kinematic body is moved by its transform only.</summary>
-        public bool isKinematic;
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
-        internal virtual Vector2 localSize => Vector2.zero;
+        internal virtual Vector2 localSize => new Vector2(0, 0);
 
         public Bounds bounds
         {
@@ -54,7 +52,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -81,7 +78,7 @@ namespace UnityEngine
             float dt = Engine.fixedStep;
             List<Collider2D> all = Colliders();
             var faces = new Dictionary<(Collider2D, Collider2D), ContactPoint2D[]>();
-            foreach (Rigidbody2D body in Engine.ActiveObjects().SelectMany(g => g.components).OfType<Rigidbody2D>().Where(b => !b.isKinematic).ToList())
+            foreach (Rigidbody2D body in Engine.ActiveObjects().SelectMany(g => g.components).OfType<Rigidbody2D>().ToList())
             {
                 body.velocity = body.velocity + gravity * body.gravityScale * dt;
                 body.transform.position = body.transform.position + (Vector3)(body.velocity * dt);
@@ -169,7 +166,7 @@ namespace UnityEngine
                 if (enter < bestDistance)
                 {
                     bestDistance = enter;
-                    best = new RaycastHit2D { collider = c, distance = enter, point = origin + direction * enter };
+                    best = new RaycastHit2D { collider = c, distance = enter };
                 }
             }
             return best;
