@@ -120,5 +120,6 @@ public static class Program
                 Console.WriteLine($"sprite {g.name} {r.bounds.size.x:0.00} x {r.bounds.size.y:0.00}");
         }
         LevelScene.Show();
+        if (AndroidDialog.shown != null) Console.WriteLine("dialog on screen: " + AndroidDialog.shown);
     }
 }

@@ -144,9 +144,9 @@ public class ServiceTests
     public void RatePromptLeadsToTheRateDialogAndOkEndsItForGood()
     {
         string device = Launch.Device(Prefs("1/30/2026", 4));
-        string output = Launch.Run(device, "wait 10;dialog yes;dialog yes", "2026-01-31 12:00:00");
+        string output = Launch.Run(device, "wait 10;screen;dialog yes;dialog yes", "2026-01-31 12:00:00");
         Assert.Contains("Total plays in last 3 days: 5", output);
-        Assert.Contains("dialog: Mirror Dash | Enjoying Mirror Dash? | [Yes!] [Not Really]", output.Before("> dialog yes"));
+        Assert.Contains("dialog on screen: Mirror Dash | Enjoying Mirror Dash? | [Yes!] [Not Really]", output.Before("> dialog yes"));
         string rate = output.Between("> dialog yes", "> dialog yes");
         Assert.Contains("analytics: EnjoyDialog {Response: True}", rate);
         Assert.Contains("dialog: Mirror Dash | How about a rating on the AppStore, then ? | [Ok, sure] [No, thanks]", rate);

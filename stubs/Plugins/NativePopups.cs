@@ -20,8 +20,10 @@ public class NativeDialog
     public void init()
     {
         AndroidDialog.shown = this;
-        Console.WriteLine("dialog: " + title + " | " + message + " | [" + yes + "] [" + no + "]");
+        Console.WriteLine("dialog: " + this);
     }
+
+    public override string ToString() => title + " | " + message + " | [" + yes + "] [" + no + "]";
 
     internal void Answer(bool yesPressed)
     {
@@ -32,7 +34,8 @@ public class NativeDialog
 public static class AndroidDialog
 {
     public static event Action<MessageState> onDialogPopupComplete;
-    internal static NativeDialog shown;
+    /// <summary>The dialog on screen, if any.</summary>
+    public static NativeDialog shown { get; internal set; }
 
     /// <summary>The player presses a button of the dialog on screen; false when there is none.</summary>
     public static bool Answer(bool yes)
