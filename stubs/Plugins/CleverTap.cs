@@ -1,4 +1,4 @@
-// Analytics replacement for CleverTap: records each event with its properties and prints it.
+// Analytics replacement for CleverTap: records each event with its properties by printing it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,13 +7,10 @@ namespace CleverTap
 {
     public static class CleverTapBinding
     {
-        public static readonly List<(string name, Dictionary<string, object> properties)> recorded = new List<(string, Dictionary<string, object>)>();
-
         public static void RecordEvent(string eventName) => RecordEvent(eventName, new Dictionary<string, object>());
 
         public static void RecordEvent(string eventName, Dictionary<string, object> properties)
         {
-            recorded.Add((eventName, properties));
             Console.WriteLine("analytics: " + eventName + (properties.Count == 0 ? "" :
                 " {" + string.Join(", ", properties.Select(p => p.Key + ": " + p.Value)) + "}"));
         }

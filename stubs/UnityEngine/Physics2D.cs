@@ -15,7 +15,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         internal virtual Vector2 localSize => new Vector2(0, 0);
 
         public Bounds bounds
@@ -23,8 +22,7 @@ namespace UnityEngine
             get
             {
                 Vector3 s = transform.lossyScale;
-                Vector3 c = transform.position + new Vector3(offset.x * s.x, offset.y * s.y);
-                return new Bounds(c, new Vector3(Math.Abs(localSize.x * s.x), Math.Abs(localSize.y * s.y)));
+                return new Bounds(transform.position, new Vector3(Math.Abs(localSize.x * s.x), Math.Abs(localSize.y * s.y)));
             }
         }
 
