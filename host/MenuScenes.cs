@@ -64,7 +64,7 @@ static class MenuScenes
         settings.AddComponent<Image>();
         Button credits = Button("CreditsButton", settings.transform, 960, 540);
         Button settingsClose = Button("SettingsCloseButton", settings.transform, 1300, 800);
-        settingsButton.onClick.AddPersistentListener(() => settings.SetActive(true));
+        settingsButton.onClick.AddPersistentListener(() => GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().mainMenuToSettings());
         settingsClose.onClick.AddPersistentListener(() => settings.SetActive(false));
 
         GameObject creditsMenu = Ui("CreditsPanel", canvas, 960, 540, 1920, 1080, false);

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -64,6 +65,10 @@ public static class Program
                 bool running = Frames(1);
                 Input.keysReleased.Clear();
                 return running;
+            case "tap" when argument == "banner":
+                if (BannerView.shown == null) { Console.WriteLine("no banner on screen"); return true; }
+                BannerView.shown.Tap();
+                return Frames(1);
             case "tap":
             case "hold":
                 RectTransform area = argument == "jump" ? LevelScene.jumpArea : argument == "teleport" ? LevelScene.teleportArea : null;
@@ -80,7 +85,7 @@ public static class Program
                 Show();
                 return true;
             default:
-                Console.WriteLine("commands: wait S, click NAME, key NAME, tap jump|teleport, hold jump|teleport S, dialog yes|no, screen, quit");
+                Console.WriteLine("commands: wait S, click NAME, key NAME, tap jump|teleport|banner, hold jump|teleport S, dialog yes|no, screen, quit");
                 return true;
         }
     }

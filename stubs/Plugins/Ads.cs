@@ -30,8 +30,18 @@ namespace GoogleMobileAds.Api
 
         public BannerView(string adUnitId, AdSize size, AdPosition position) { this.adUnitId = adUnitId; this.position = position; }
         public void LoadAd(AdRequest request) => Console.WriteLine("ad: banner " + adUnitId + " loaded");
-        public void Show() => Console.WriteLine("ad: banner shown at " + position);
-        public void Hide() => Console.WriteLine("ad: banner hidden");
+        /// <summary>The banner on screen, if any.</summary>
+        public static BannerView shown;
+
+        public void Show() { shown = this; Console.WriteLine("ad: banner shown at " + position); }
+        public void Hide() { if (shown == this) shown = null; Console.WriteLine("ad: banner hidden"); }
+
+        /// <summary>A player's tap: opens the banner's ad, holds it open as a shown ad is, then closes it.</summary>
+        public void Tap()
+        {
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Advertisements.Instance.Play("banner's ad", () => OnAdClosed?.Invoke(this, EventArgs.Empty));
+        }
     }
 
     public class InterstitialAd
@@ -78,10 +88,12 @@ public class Advertisements
         Console.WriteLine("ad: interstitial and video SDK initialized");
     }
 
-    public void ShowInterstitial(Action closed) => player.StartCoroutine(player.play("interstitial", closed));
+    internal void Play(string kind, Action closed) => player.StartCoroutine(player.play(kind, closed));
+
+    public void ShowInterstitial(Action closed) => Play("interstitial", closed);
 
     /// <summary>The video is always watched to the end.</summary>
-    public void ShowRewardedVideo(Action<bool> closed) => player.StartCoroutine(player.play("rewarded video", () => closed(true)));
+    public void ShowRewardedVideo(Action<bool> closed) => Play("rewarded video", () => closed(true));
 }
 
 public class AppLovin
