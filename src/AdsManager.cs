@@ -121,6 +121,10 @@ public class AdsManager : MonoBehaviour
         {
             string adUnitId = ProjectInitialiser.Instance.banner_ADUnit_Android;
             AdRequest request = new AdRequest.Builder().Build();
+            if (bannerView != null)
+            {
+                bannerView.Destroy();
+            }
             bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
             bannerView.OnAdOpening += bannerHandleOnAdOpen;
             bannerView.OnAdClosed += bannerHandleOnAdClosed;

@@ -52,10 +52,10 @@ public class GameManager : MonoBehaviour {   // Singleton class
 
 		GameObject[] objects = GameObject.FindGameObjectsWithTag ("GameManager");
 
-		// If more than one object carries the tag, one of them is destroyed. current has already
-		// been set to this instance above.
+		// If more than one object carries the tag, the one that is not this instance is destroyed,
+		// so current, set above, stays on a living object.
 		if (objects.Length > 1) {	// prevents initialisation of ProjectInitialiser prefab in every scene via its GameManager prefab
-			Destroy (objects [0]);
+			Destroy (objects [0] == gameObject ? objects [1] : objects [0]);
 		}
 	}
 
@@ -349,6 +349,12 @@ public class GameManager : MonoBehaviour {   // Singleton class
 		// LevelLocker is read from the same LevelScripts object that LevelInfo came from in the
 		// Main Menu scene.
 		LevelLocker levelLocker = GameObject.FindGameObjectWithTag ("LevelScripts").GetComponent<LevelLocker>();
+		egyptLevelButton.onClick.RemoveAllListeners ();
+		japanLevelButton.onClick.RemoveAllListeners ();
+		franceLevelButton.onClick.RemoveAllListeners ();
+		italyLevelButton.onClick.RemoveAllListeners ();
+		britainLevelButton.onClick.RemoveAllListeners ();
+
 		egyptLevelButton.onClick.AddListener (startEgyptLevel);
 		japanLevelButton.onClick.AddListener (startJapanLevel);
 		franceLevelButton.onClick.AddListener (startFranceLevel);

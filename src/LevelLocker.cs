@@ -31,7 +31,8 @@ public class UILevel
         float completion = GameStats.getLevelCompletion(levelName);
         bool unlocked = GameStats.getLevelUnlocked(levelName);
 
-        // Listeners are appended, not replaced, so every call adds one more pair.
+        // Listeners are replaced, so every call leaves one pair.
+        infoButton.onClick.RemoveAllListeners();
         infoButton.onClick.AddListener(enableInfoPopup);
         infoButton.onClick.AddListener(() => { AnalyticsManager.buttonClick("Click_Info" + levelName, null); });
 

@@ -76,9 +76,10 @@ public class PlayerParticleManager : MonoBehaviour {
   public void switchSide(bool topSide) {
     StartCoroutine(changeTeleportParticle(topSide));
 
-    // Negating y mirrors the trail across y = 0, so -0.2 becomes 0.2. x follows the player.
+    // Negating y mirrors the trail across y = 0, so -0.2 becomes 0.2. x stays at the sprite's
+    // rear edge.
     trailParticle.transform.position = new Vector3(
-      transform.position.x,
+      transform.position.x - playerSpriteWidth,
       trailParticle.transform.position.y * -1,
       trailParticle.transform.position.z
     );
@@ -95,6 +96,7 @@ public class PlayerParticleManager : MonoBehaviour {
     jumpParticleRenderer.material = topParticleMaterial;
     deathParticleRenderer.material = topParticleMaterial;
     teleportParticleRenderer.material = topParticleMaterial;
+    jumpParticle.transform.rotation = Quaternion.Euler(-90, 0, 0);
     // Flips only when negative, so reset leaves gravity positive whatever number of switches
     // occurred.
     if (teleportParticle.gravityModifier < 0) {

@@ -31,6 +31,7 @@ public class ShareManager : MonoBehaviour
         screenTexture.Apply();
 
         byte[] dataToSave = screenTexture.EncodeToPNG();
+        Destroy (screenTexture);
         // The file name is fixed, so each share overwrites the previous screenshot.
         string path = Application.persistentDataPath + '/' + imageName + ".png";
         File.WriteAllBytes(path, dataToSave);

@@ -11,7 +11,7 @@ using System;
 public class SocialManager
 {
 	/// <summary>
-	/// Each step is the count that equals full progress, and progress is count / step.
+	/// Each step is the count that equals full progress, and progress is the percentage count * 100 / step.
 	/// </summary>
 	private static int attemptsAchievementStep = 5;
 	private static int jumpAchievementStep = 50;
@@ -54,9 +54,8 @@ public class SocialManager
     public static void reportAttemptsAchievement()
     {
 
-        // The cast to double comes before the division, so 3 attempts / 5 gives 0.6 instead of
-        // integer 0.
-        double progress = (double)GameStats.getAttempts(LevelControl.currentLevel) / attemptsAchievementStep;
+        // The cast to double comes before the division, so 3 attempts * 100 / 5 gives 60 percent.
+        double progress = (double)GameStats.getAttempts(LevelControl.currentLevel) * 100 / attemptsAchievementStep;
 		
 		string achievementId = null;
         
@@ -91,9 +90,9 @@ public class SocialManager
 
 	public static void reportJumpAchievement()
     {
-		// For example, 20 jumps / 50 gives 0.4. This table must match the one in
+		// For example, 20 jumps * 100 / 50 gives 40. This table must match the one in
 		// revealJumpAchievement.
-		double progress = (double)GameStats.getJumps(LevelControl.currentLevel) / jumpAchievementStep;
+		double progress = (double)GameStats.getJumps(LevelControl.currentLevel) * 100 / jumpAchievementStep;
 
         string achievementId = null;
         
@@ -126,9 +125,9 @@ public class SocialManager
 
 	public static void reportTeleportAchievement()
     {
-		// For example, 10 teleports / 50 gives 0.2. This table must match the one in
+		// For example, 10 teleports * 100 / 50 gives 20. This table must match the one in
 		// revealTeleportAchievement.
-		double progress = (double)GameStats.getTeleports(LevelControl.currentLevel) / teleportAchievementStep;
+		double progress = (double)GameStats.getTeleports(LevelControl.currentLevel) * 100 / teleportAchievementStep;
 
         string achievementId = null;
         
@@ -161,9 +160,9 @@ public class SocialManager
 
 	public static void reportCollectablesAchievement()
     {
-		// For example, 2 collectibles / 3 gives about 0.667. This table must match the one in
+		// For example, 2 collectibles * 100 / 3 gives about 66.7. This table must match the one in
 		// revealCollectablesAchievement.
-		double progress = (double)GameStats.getCollectibles(LevelControl.currentLevel) / collectiblesAchievementStep;
+		double progress = (double)GameStats.getCollectibles(LevelControl.currentLevel) * 100 / collectiblesAchievementStep;
 
         string achievementId = null;
         if (LevelControl.currentLevel.CompareTo("EgyptLevel") == 0)

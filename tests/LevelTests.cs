@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -74,6 +75,34 @@ public class LevelTests
     }
 
     [Fact]
+    public void ResetAfterARunOnTheBottomSideAimsJumpBurstsUpAgain()
+    {
+        PlayerParticleManager particles = null;
+        ParticleSystem Particles()
+        {
+            GameObject g = new GameObject("Particles");
+            g.AddComponent<ParticleSystemRenderer>();
+            return g.AddComponent<ParticleSystem>();
+        }
+        Engine.scenes.Clear();
+        Engine.scenes.Add(("Level", () =>
+        {
+            GameObject runner = new GameObject("Runner");
+            runner.AddComponent<SpriteRenderer>().sprite = new Sprite("Runner", 1, 1);
+            particles = runner.AddComponent<PlayerParticleManager>();
+            particles.trailParticle = Particles();
+            particles.jumpParticle = Particles();
+            particles.deathParticle = Particles();
+            particles.teleportParticle = Particles();
+        }));
+        Engine.LoadScene(0);
+
+        particles.switchSide(false);
+        particles.resetParticles();
+        Assert.Equal(Quaternion.Euler(-90, 0, 0), particles.jumpParticle.transform.rotation);
+    }
+
+    [Fact]
     public void CollectablesFlyToTheCountAndComeBackOnRestart()
     {
         string output = Play(Start + "wait 1.9;screen;wait 7.5;screen;wait 1.5;screen");
@@ -92,7 +121,7 @@ public class LevelTests
         Assert.Contains("analytics: GameOver {Level: EgyptLevel, Obstacle: Obstacle1, Percentage: 13, Attempts: 1}", death);
         Assert.Contains("sound: play PlayerDeath", death);
         Assert.Contains("log: Data saved.", death);
-        Assert.Contains("achievements: CgkIw4LhotQCEAIQEQ progress 0.2", death);
+        Assert.Contains("achievements: CgkIw4LhotQCEAIQEQ progress 20", death);
         Assert.Contains("text NewBestText: New best!", death);
         Assert.Contains("runner on the top side at (-6.37, 0.85), hidden, dead", output.Between("> wait 1", "> wait 6"));
         string restarted = output.After("> wait 6");

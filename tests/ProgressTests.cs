@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -6,18 +7,19 @@ using Xunit;
 public class ProgressTests
 {
     const string ToLevelSelect = "wait 10;click PlayButton;wait 0.5;";
+    const string BackAndAgain = "click LevelSelectBackButton;wait 0.5;click PlayButton;wait 0.5;";
     const string Played = "{\"egyptCollectibles\":7,\"egyptComplete\":42.4,\"egyptAttempts\":3,\"egyptJumps\":4,\"egyptTeleports\":2,\"japanUnlocked\":true,\"japanCollectibles\":20}";
 
     [Fact]
     public void LevelSelectShowsProgressAndStartsAnUnlockedLevel()
     {
         string device = Launch.Device(null, Played);
-        string output = Launch.Run(device, ToLevelSelect + "screen;click JapanButton;wait 0.6;screen");
+        string output = Launch.Run(device, ToLevelSelect + BackAndAgain + "screen;click JapanButton;wait 0.6;screen");
         string select = output.Between("> screen", "> click JapanButton");
         Assert.Contains("text EgyptPercentage: 42 %\ntext EgyptCollectables: 7", select);
         Assert.DoesNotContain("JapanLock", select);
         Assert.Contains("image FranceLock", select);
-        Assert.Contains("analytics: Click_StartJapanLevel", output);
+        Assert.Single(Regex.Matches(output, "analytics: Click_StartJapanLevel"));
         Assert.Contains("scene 3 JapanLevel", output.After("> wait 0.6"));
         Assert.Contains("\"savedScene\":\"3\"", File.ReadAllText(Path.Combine(device, "PlayerPrefs.json")));
     }
@@ -43,7 +45,8 @@ public class ProgressTests
     [Fact]
     public void InfoPopupShowsTheLevelsStats()
     {
-        string output = Launch.Run(Launch.Device(null, Played), ToLevelSelect + "click EgyptInfoButton;screen;click EgyptInfoPopupClose;screen");
+        string output = Launch.Run(Launch.Device(null, Played), ToLevelSelect + BackAndAgain + "click EgyptInfoButton;screen;click EgyptInfoPopupClose;screen");
+        Assert.Single(Regex.Matches(output, "analytics: Click_InfoEgyptLevel"));
         Assert.Contains("text EgyptInfoPopupText: 3 | 4 | 2 | 42 %", output.Between("> click EgyptInfoButton", "> click EgyptInfoPopupClose"));
         Assert.DoesNotContain("EgyptInfoPopup", output.After("> click EgyptInfoPopupClose"));
     }
@@ -119,7 +122,7 @@ public class ProgressTests
         Assert.Contains("achievements: player signed in\nlog: Authenticated, checking achievements\nlog: Got 4 achievements", output);
         string shown = output.After("> click AchievementsButton");
         Assert.Contains("analytics: Click_AchievementsButton", shown);
-        Assert.Contains("achievements: shown\nachievements:   CgkIw4LhotQCEAIQEQ 0.2", shown);
+        Assert.Contains("achievements: shown\nachievements:   CgkIw4LhotQCEAIQEQ 20", shown);
     }
 
     class Recorder : ISocialPlatform, ILocalUser
@@ -148,7 +151,7 @@ public class ProgressTests
         SocialManager.revealJumpAchievement("BritainLevel");
         LevelControl.currentLevel = "AtlantisLevel";
         SocialManager.reportAttemptsAchievement();
-        Assert.Equal(new[] { "CgkIw4LhotQCEAIQEg 0.6", "CgkIw4LhotQCEAIQCA 0.4", "CgkIw4LhotQCEAIQDQ 0.2",
-            "CgkIw4LhotQCEAIQFw " + (2.0 / 3), "CgkIw4LhotQCEAIQAw 100", "CgkIw4LhotQCEAIQCw 0" }, recorder.reports);
+        Assert.Equal(new[] { "CgkIw4LhotQCEAIQEg 60", "CgkIw4LhotQCEAIQCA 40", "CgkIw4LhotQCEAIQDQ 20",
+            "CgkIw4LhotQCEAIQFw " + (200.0 / 3), "CgkIw4LhotQCEAIQAw 100", "CgkIw4LhotQCEAIQCw 0" }, recorder.reports);
     }
 }

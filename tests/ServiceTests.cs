@@ -27,9 +27,10 @@ public class ServiceTests
     [Fact]
     public void TappingTheBannerInALevelOpensThenClosesItsAdAndTheMenuHasNone()
     {
-        string output = Launch.Run(Launch.Device(Launch.InEgypt), "wait 1.55;tap banner;wait 4;click PauseButton;click BackToMenuButton;wait 1.5;tap banner");
+        string output = Launch.Run(Launch.Device(Launch.InEgypt), "wait 1.55;tap banner;wait 4;click PauseButton;click BackToMenuButton;wait 1.5;tap banner;click EgyptButton;wait 1");
         Assert.Matches("> tap banner\nanalytics: AdOpened {Ad Type: Banner}\n(.|\n)*analytics: AdFinished {Ad Type: Banner, Completed: True}", output.Before("> click PauseButton"));
         Assert.Contains("> tap banner\nno banner on screen\n", output.After("> click BackToMenuButton"));
+        Assert.Contains("ad: banner destroyed\nad: banner banner-android-unit loaded", output.After("> click EgyptButton"));
     }
 
     [Fact]

@@ -35,6 +35,7 @@ namespace GoogleMobileAds.Api
 
         public void Show() { shown = this; Console.WriteLine("ad: banner shown at " + position); }
         public void Hide() { if (shown == this) shown = null; Console.WriteLine("ad: banner hidden"); }
+        public void Destroy() { if (shown == this) shown = null; Console.WriteLine("ad: banner destroyed"); }
 
         /// <summary>A player's tap: opens the banner's ad, holds it open as a shown ad is, then closes it.</summary>
         public void Tap()
