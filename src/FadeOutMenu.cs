@@ -35,7 +35,7 @@ public class FadeOutMenu : MonoBehaviour
 			elapsedTime += Time.deltaTime;
 			for (int i = 0; i < images.Count; i++)
 			{
-				(images[i]).color = Color.Lerp(Color.clear, Color.white, elapsedTime / duration);
+				images[i].color = Color.Lerp(Color.clear, Color.white, elapsedTime / duration);
 			}
 			
 			yield return new WaitForEndOfFrame();

@@ -14,7 +14,7 @@ public class ShareManager : MonoBehaviour
 	{
         // Drops the last five characters, so "EgyptLevel" becomes "Egypt". A name shorter than
         // five characters throws ArgumentOutOfRangeException.
-        shareText = "I've completed the " + (levelName).Remove((levelName).Length - 5) + " Level in #mirrordash ! Can you beat that ?\n";
+        shareText = "I've completed the " + levelName.Remove(levelName.Length - 5) + " Level in #mirrordash ! Can you beat that ?\n";
         shareText += ProjectInitialiser.Instance.androidBrowserLink;
         StartCoroutine(takeScreenshot());
 	}

@@ -11,7 +11,7 @@ public class UIAddClickSound : MonoBehaviour
 		// The click sound is added alongside each button's existing handlers.
 		for (int i = 0; i < buttons.Length; i++)
 		{
-			(buttons[i]).onClick.AddListener(() => {AudioManager.playSoundEffect(AudioManager.buttonClickSFX);});
+			buttons[i].onClick.AddListener(() => {AudioManager.playSoundEffect(AudioManager.buttonClickSFX);});
 		}
 	}
 }
