@@ -116,7 +116,6 @@ public class Player : MonoBehaviour {
             bool hit = false;
             bool hitTop = false;
 
-            int i = 0;
             foreach (ContactPoint2D contact in collision.contacts)
             {
                 if (topSide)
@@ -172,8 +171,6 @@ public class Player : MonoBehaviour {
                     string source = getObstacleParent(collider.gameObject);
                     StartCoroutine(killPlayer(source));
                 }
-
-                i++;
             }
 
         } else if (collision.gameObject.CompareTag("Triangle") && !dead)
