@@ -53,8 +53,8 @@ public class RateNotifier : MonoBehaviour
 		}
 		else
 		{
-			string[] a = date.Split('/');
-			lastDate = new DateTime(int.Parse(a[2]), int.Parse(a[0]), int.Parse(a[1]));
+			string[] dateParts = date.Split('/');
+			lastDate = new DateTime(int.Parse(dateParts[2]), int.Parse(dateParts[0]), int.Parse(dateParts[1]));
 		}
 	}
 
@@ -120,8 +120,8 @@ public class RateNotifier : MonoBehaviour
 		string delayDateString = PlayerPrefs.GetString("RateNotifier-DelayDate");
 		if (!delayDateString.Equals(String.Empty))
 		{
-			string[] b = delayDateString.Split('/');
-			DateTime delayDate = new DateTime(int.Parse(b[2]), int.Parse(b[0]), int.Parse(b[1]));
+			string[] delayDateParts = delayDateString.Split('/');
+			DateTime delayDate = new DateTime(int.Parse(delayDateParts[2]), int.Parse(delayDateParts[0]), int.Parse(delayDateParts[1]));
 
 			if (currentDate.Year > delayDate.Year || currentDate.Month > delayDate.Month)
 			{
