@@ -31,10 +31,13 @@ public class UILevel
         float completion = GameStats.getLevelCompletion(levelName);
         bool unlocked = GameStats.getLevelUnlocked(levelName);
 
-        // Listeners are replaced, so every call leaves one pair.
-        infoButton.onClick.RemoveAllListeners();
+        // This call's own pair is replaced, so every call leaves one pair and the click sound stays.
+        // The same lambda on the same UILevel makes an equal delegate, so RemoveListener finds it.
+        UnityEngine.Events.UnityAction infoClick = () => { AnalyticsManager.buttonClick("Click_Info" + levelName, null); };
+        infoButton.onClick.RemoveListener(enableInfoPopup);
+        infoButton.onClick.RemoveListener(infoClick);
         infoButton.onClick.AddListener(enableInfoPopup);
-        infoButton.onClick.AddListener(() => { AnalyticsManager.buttonClick("Click_Info" + levelName, null); });
+        infoButton.onClick.AddListener(infoClick);
 
         levelPercentageText.text = completion + " %";
         collectiblesText.text = collectibles + string.Empty;

@@ -48,6 +48,7 @@ public class ProgressTests
         string output = Launch.Run(Launch.Device(null, Played), ToLevelSelect + BackAndAgain + "click EgyptInfoButton;screen;click EgyptInfoPopupClose;screen");
         Assert.Single(Regex.Matches(output, "analytics: Click_InfoEgyptLevel"));
         Assert.Contains("text EgyptInfoPopupText: 3 | 4 | 2 | 42 %", output.Between("> click EgyptInfoButton", "> click EgyptInfoPopupClose"));
+        Assert.Single(Regex.Matches(output.Between("> click EgyptInfoButton", "> screen"), "sound: play ButtonClick"));
         Assert.DoesNotContain("EgyptInfoPopup", output.After("> click EgyptInfoPopupClose"));
     }
 

@@ -16,6 +16,7 @@ namespace UnityEngine.Events
         /// <summary>A call wired in the scene: RemoveAllListeners leaves it in place.</summary>
         public void AddPersistentListener(UnityAction call) => persistent.Add(call);
         public void AddListener(UnityAction call) => runtime.Add(call);
+        public void RemoveListener(UnityAction call) => runtime.RemoveAll(added => added == call);
         public void RemoveAllListeners() => runtime.Clear();
 
         public void Invoke()
